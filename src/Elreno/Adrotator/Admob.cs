@@ -146,7 +146,7 @@ namespace Elreno.Adrotator
 
         private AdPosition GetPosition() {
             // Any value other than Top puts the banner at the bottom.
-            if (MyAdRotator.current.BannerAlign==MyAdRotator.BannerAlign_t.Top) return AdPosition.Top;
+            if (MyAdRotator.current.BannerAlign==MyAdRotator.VerticalAligns.Top) return AdPosition.Top;
             return AdPosition.Bottom;
         }
 
