@@ -118,7 +118,7 @@ public sealed class CommandRunner
         if (Player.current != null && Player.current.gameObject.activeInHierarchy)
         {
             Sliceable cube = Player.current.GetComponent<Sliceable>();
-            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "Cube: x {0:0.00}, width {1:0.00}", cube.GetCurrentPosition(), cube.GetCurrentWidth()));
+            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "Cube: x {0:0.00}, width {1:0.00}, wearing {2}", cube.GetCurrentPosition(), cube.GetCurrentWidth(), cube.texture.name));
             from = cube.GetCurrentPosition() - cube.GetCurrentWidth() / 2f;
         }
         var platforms = Engine.Live<BoxCollider>().Where(c => c.tag == "Platform")
@@ -130,7 +130,9 @@ public sealed class CommandRunner
     void ShowUI(Transform node, int depth)
     {
         Text text = node.GetComponent<Text>();
-        output.WriteLine(new string(' ', depth * 2) + node.name + (text != null ? " \"" + text.text + "\"" : ""));
+        Image image = node.GetComponent<Image>();
+        bool dimmed = (text != null && text.color.a < 1f) || (image != null && image.color.a < 1f);
+        output.WriteLine(new string(' ', depth * 2) + node.name + (text != null ? " \"" + text.text + "\"" : "") + (dimmed ? " (dimmed)" : ""));
         foreach (Transform child in node)
             if (child.gameObject.activeSelf) ShowUI(child, depth + 1);
     }
