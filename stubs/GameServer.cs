@@ -50,6 +50,7 @@ public sealed class GameServer : IDisposable
             {
                 answer = progress.TryGetValue(form["userid"] ?? "", out string data) ? data : "NO";
             }
+            Console.WriteLine("Game server: " + (form["action"] ?? "ad config") + " answered \"" + answer + "\"");
             byte[] bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.ContentType = "text/plain; charset=utf-8";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
