@@ -20,7 +20,9 @@ namespace GoogleMobileAds
     {
         protected bool loaded;
         public event EventHandler<EventArgs> OnAdLoaded;
+#pragma warning disable CS0067 // a blank ad never fails to load
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+#pragma warning restore CS0067
 
         protected void Load()
         {

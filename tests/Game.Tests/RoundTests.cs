@@ -29,6 +29,8 @@ public class RoundTests
         Assert.InRange(GameRun.Cube.GetCurrentWidth(), 0.6f, 0.8f);
         Assert.Equal(GameRun.Left(second) + GameRun.Cube.GetCurrentWidth() / 2f, GameRun.Cube.GetCurrentPosition(), 3);
         Assert.True(Player.current.Piece.gameObject.activeSelf);
+        Assert.Equal(10, Engine.Live<BoxCollider>().Count(c => c.tag == "Platform"));
+        Assert.DoesNotContain(Engine.Live<BoxCollider>(), c => c.tag == "Platform" && c.transform.position.x < 1f);
 
         float gap = GameRun.Right(second) + 2f;
         game.Do("hold " + (gap - GameRun.Cube.GetCurrentPosition()) / Player.current.ChargeSpeed, "tap", "wait 3");
@@ -38,6 +40,9 @@ public class RoundTests
         Assert.Equal(2, PlayerPrefs.GetInt("BestScore"));
         Assert.Equal(1, SessionManager.current.GamePlays);
         Assert.True(GameManager.current.TapToRestart.activeSelf);
+        Assert.Contains(Engine.Live<BoxCollider>(), c => c.tag == "Splash");
+        game.Do("wait 3");
+        Assert.DoesNotContain(Engine.Live<BoxCollider>(), c => c.tag == "Splash");
 
         game.Do("tap", "wait 0.5");
         Assert.False(GameManager.current.IsDead());
