@@ -32,16 +32,17 @@ public sealed class CommandRunner
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return true;
         float x = Screen.width / 2f, y = Screen.height / 2f;
-        if (words.Length >= 4 && (words[0] == "hold")) { x = Number(words[2]); y = Number(words[3]); }
-        if (words.Length >= 3 && (words[0] == "tap")) { x = Number(words[1]); y = Number(words[2]); }
+        if (words.Length >= 4 && words[0] == "hold") { x = Number(words[2]); y = Number(words[3]); }
+        if (words.Length >= 3 && words[0] == "tap") { x = Number(words[1]); y = Number(words[2]); }
         switch (words[0])
         {
             case "wait":
                 Frames(Seconds(words[1]));
                 break;
             case "hold":
+                int held = Seconds(words[1]);
                 Touch(TouchPhase.Began, x, y);
-                for (int i = 1; i < Seconds(words[1]); i++) Touch(TouchPhase.Stationary, x, y);
+                for (int i = 1; i < held; i++) Touch(TouchPhase.Stationary, x, y);
                 Touch(TouchPhase.Ended, x, y);
                 break;
             case "tap":

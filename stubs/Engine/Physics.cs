@@ -6,15 +6,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool isTrigger;
 
-        internal virtual bool Box(out Vector3 min, out Vector3 max)
-        {
-            min = max = Vector3.zero;
-            return false;
-        }
+        internal abstract void Box(out Vector3 min, out Vector3 max);
     }
 
     public sealed class BoxCollider : Collider
@@ -22,14 +18,13 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
-        internal override bool Box(out Vector3 min, out Vector3 max)
+        internal override void Box(out Vector3 min, out Vector3 max)
         {
             Vector3 s = Vector3.Scale(size, transform.lossyScale) * 0.5f;
             s = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
             Vector3 c = transform.TransformPoint(center);
             min = c - s;
             max = c + s;
-            return true;
         }
     }
 
@@ -68,7 +63,7 @@ namespace UnityEngine
             float best = float.MaxValue;
             foreach (Collider c in Engine.Live<Collider>().Where(c => !c.isTrigger))
             {
-                if (!c.Box(out Vector3 min, out Vector3 max)) continue;
+                c.Box(out Vector3 min, out Vector3 max);
                 float enter = float.MinValue, exit = float.MaxValue;
                 for (int a = 0; a < 3; a++)
                 {
@@ -99,7 +94,7 @@ namespace UnityEngine
             }
             List<Collider> colliders = Engine.Live<Collider>();
             var now = new HashSet<(Collider, Collider)>();
-            foreach (Collider trigger in colliders.Where(c => c.isTrigger && c.Box(out _, out _)))
+            foreach (Collider trigger in colliders.Where(c => c.isTrigger))
                 foreach (Collider other in colliders)
                 {
                     if (other.gameObject == trigger.gameObject || !Overlap(trigger, other)) continue;
@@ -113,7 +108,8 @@ namespace UnityEngine
 
         static bool Overlap(Collider a, Collider b)
         {
-            if (!a.Box(out Vector3 amin, out Vector3 amax) || !b.Box(out Vector3 bmin, out Vector3 bmax)) return false;
+            a.Box(out Vector3 amin, out Vector3 amax);
+            b.Box(out Vector3 bmin, out Vector3 bmax);
             for (int i = 0; i < 3; i++)
                 if (amax[i] < bmin[i] || bmax[i] < amin[i]) return false;
             return true;
