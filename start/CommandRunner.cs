@@ -119,7 +119,7 @@ public sealed class CommandRunner
         if (Player.current != null && Player.current.gameObject.activeInHierarchy)
         {
             Sliceable cube = Player.current.GetComponent<Sliceable>();
-            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "Cube: x {0:0.00}, width {1:0.00}, wearing {2}", cube.GetCurrentPosition(), cube.GetCurrentWidth(), cube.texture.name));
+            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "Cube: x {0:0.00}, width {1:0.00}, wearing {2}", cube.GetCurrentPosition(), cube.GetCurrentWidth(), (cube.texture ?? CubeSelection.current.GetCurrentTexture()).name));
             from = cube.GetCurrentPosition() - cube.GetCurrentWidth() / 2f;
         }
         var platforms = Engine.Live<BoxCollider>().Where(c => c.tag == "Platform")

@@ -32,6 +32,17 @@ public sealed class GameRun
         return Output.ToString();
     }
 
+    // Runs typed commands; returns what the game logged meanwhile.
+    public string Logged(params string[] commands)
+    {
+        TextWriter console = System.Console.Out;
+        var log = new StringWriter();
+        System.Console.SetOut(log);
+        try { Do(commands); }
+        finally { System.Console.SetOut(console); }
+        return log.ToString();
+    }
+
     public static Sliceable Cube => Player.current.GetComponent<Sliceable>();
 
     // Holds as long as a jump from the cube's x to x takes, then lets it land.

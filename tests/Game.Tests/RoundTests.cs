@@ -44,7 +44,7 @@ public class RoundTests
         game.Do("wait 3");
         Assert.DoesNotContain(Engine.Live<BoxCollider>(), c => c.tag == "Splash");
 
-        game.Do("tap", "wait 0.5");
+        Assert.Contains("Cube: x 0.50, width 1.00, wearing Choppy Block", game.Do("tap", "show", "wait 0.5"));
         Assert.False(GameManager.current.IsDead());
         Assert.True(Player.current.gameObject.activeSelf);
         Assert.False(GameManager.current.PlayButton.activeSelf);
