@@ -497,7 +497,7 @@ public class GameManager : MonoBehaviour {
 		SoundManager.current.PlayButtonTapSound ();
 		OpenShopButton.SetActive (true);
 		EnableUIButtons (true);
-		if (Restarts == 0) {
+		if (!_isDead) {
 			PlayButton.SetActive (true);
 		} else {
 			TapToRestart.SetActive (true);

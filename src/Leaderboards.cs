@@ -25,7 +25,7 @@ public class Leaderboards : MonoBehaviour
     public GameObject ConfirmPanel;
     public Text ConfirmStatus;
 
-    private bool _GooglePlayInit = false;
+    private static bool _GooglePlayInit = false;
     private bool _isSaving;
     public GameObject[] UIElements;
 

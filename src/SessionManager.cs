@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -153,9 +154,9 @@ public class SessionManager : MonoBehaviour {
 
     public string GetProgressData()
     {
-        string _data = "time: " + TotalSessionLength + ",";
+        string _data = "time: " + TotalSessionLength.ToString (CultureInfo.InvariantCulture) + ",";
         _data += "coins: " + SessionManager.current.Coins + ",";
-        _data += "purchases: " + SessionManager.current.TotalPurchases + ",";
+        _data += "purchases: " + SessionManager.current.TotalPurchases.ToString (CultureInfo.InvariantCulture) + ",";
         for (int i = 0; i < CubeSelection.current.textures.Length; i++) {
             string _textureName = CubeSelection.current.textures [i].name;
             if (!CubeSelection.current.IsCubeLocked (_textureName)) {
@@ -207,7 +208,7 @@ public class SessionManager : MonoBehaviour {
     float StringToFloat(string _input)
     {
         float value = 0f;
-        float.TryParse (_input, out value);
+        float.TryParse (_input, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
         return value;
     }
 }

@@ -161,9 +161,11 @@ public class Sliceable : MonoBehaviour
 		Bottom.transform.localScale = new Vector3(1, 1, 1);
 		Front.transform.localScale = new Vector3(1, 1, 1);
 		Back.transform.localScale = new Vector3(1, 1, 1);
+		_collider.size = new Vector3(1, 1, 1);
 		Left.transform.localPosition = new Vector3(-.5f, 0, 0);
 		Right.transform.localPosition = new Vector3(.5f, 0, 0);
 		_leftMesh.material.SetTextureOffset("_MainTex", _player._leftMesh.material.GetTextureOffset("_MainTex"));
 		_rightMesh.material.SetTextureOffset("_MainTex", _player._rightMesh.material.GetTextureOffset("_MainTex"));		
+		FixUVTextures();
 	}
 }

@@ -79,6 +79,8 @@ namespace GoogleMobileAds.Api
             UnityEngine.Debug.Log("Ad: blank interstitial shown");
             loaded = false;
         }
+
+        public void Destroy() => UnityEngine.Debug.Log("Ad: interstitial destroyed");
     }
 
     public sealed class RewardBasedVideoAd : BlankAd

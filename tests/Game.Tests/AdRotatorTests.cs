@@ -20,6 +20,8 @@ public class AdRotatorTests
             Assert.Matches("facebook-no(.|\n)*admob-yes", log.ToString());
             Assert.Equal("admob", MyAdRotator.current.CurrentNetwork);
             Assert.Equal(1, SessionManager.current.BannerAdViews);
+            game.Do("wait 40");
+            Assert.Equal(2, SessionManager.current.BannerAdViews);
 
             game.Do("tap", "hold 0.3", "wait 3");
             Assert.Equal(1, SessionManager.current.InterstitialAdViews);

@@ -4,7 +4,7 @@ using Xunit;
 public class MenuTests
 {
     [Fact]
-    public void OnceTheBoardIsOpenedARoundsScoreIsOnIt()
+    public void OnceTheBoardIsOpenedEachRoundsScoreIsOnItAfterARestartToo()
     {
         var game = new GameRun();
         Assert.Contains(": no scores", game.Logged("wait 3", "click Leaderboards.ShowLeaderboards"));
@@ -17,6 +17,15 @@ public class MenuTests
         Assert.True(GameManager.current.IsDead());
 
         Assert.Contains(": " + Social.localUser.id + " 1", game.Logged("click Leaderboards.ShowLeaderboards"));
+
+        game.Do("tap", "wait 0.5");
+        ahead = GameRun.PlatformsAhead();
+        game.JumpTo(ahead[0].position.x);
+        game.JumpTo(ahead[1].position.x);
+        game.JumpTo((GameRun.Right(ahead[1]) + GameRun.Left(ahead[2])) / 2f);
+        game.Do("wait 3");
+        Assert.Equal(2, GameManager.current.GetScore());
+        Assert.Contains(": " + Social.localUser.id + " 2", game.Logged("click Leaderboards.ShowLeaderboards"));
     }
 
     [Fact]

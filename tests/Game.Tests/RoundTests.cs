@@ -52,7 +52,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void SliceCutsTheSideThatHangsOverEvenUpsideDown()
+    public void SliceCutsTheSideThatHangsOverEvenUpsideDownAndResetMakesItWhole()
     {
         new GameRun().Do("wait 3", "tap", "wait 0.1");
         Sliceable cube = GameRun.Cube;
@@ -70,6 +70,9 @@ public class RoundTests
         Assert.Equal(0.4f, cube.GetCurrentWidth(), 3);
         Assert.Equal(0.55f, cube.GetCurrentPosition(), 3);
         Assert.Equal(0.35f, cube.Right.transform.position.x, 3);
+
+        cube.Reset(cube);
+        Assert.Equal(1f, cube.GetComponent<BoxCollider>().size.x);
     }
 
     [Fact]

@@ -77,9 +77,10 @@ namespace Elreno.Adrotator
         private InterstitialAd interstitial = null;
         public void RequestInterstitial() {
             // A loaded interstitial is kept, and a new InterstitialAd with its own handlers is
-            // built only when none is loaded.
+            // built only when none is loaded; the one it replaces is destroyed.
             if (IsInterstitialReady()) return;
 
+            if (this.interstitial != null) this.interstitial.Destroy();
             this.interstitial = new InterstitialAd (AdRotatorAdSettings.Admob_Android_Interstitial_Id);
             this.interstitial.OnAdLoaded += this.OnInterstitialLoaded;
             this.interstitial.OnAdFailedToLoad += this.OnInterstitialFailed;

@@ -101,9 +101,10 @@ namespace Elreno.Adrotator
 
         public bool AllowBannerReload()
         {
-            // Zero means no banner has been started yet. Example: RefreshInterval 40 and last
-            // banner at 100 allows a reload once Time.time passes 140.
-            if (lastBannerTime == 0f || Time.time > lastBannerTime + RefreshInterval)
+            // Zero means no banner has been started yet. A second's slack lets the timer's tick
+            // through when it comes a frame short of the interval. Example: RefreshInterval 40 and
+            // last banner at 100 allows a reload once Time.time passes 139.
+            if (lastBannerTime == 0f || Time.time > lastBannerTime + RefreshInterval - 1f)
             {
 
                 return true;
