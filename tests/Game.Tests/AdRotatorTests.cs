@@ -41,7 +41,8 @@ public class AdRotatorTests
     public void EachConfigSetsTimesFlagsAndListsAndAFailedRequestUsesTheLastOne()
     {
         using var server = new GameServer("refresh3 interval4 aggrmode newupdate noexit logerrors nofacebook bcfg-fa-ad-xx-ad fcfg-ch-ad vcfg-ch-un");
-        new GameRun(server.Url).Do("wait 1");
+        var game = new GameRun(server.Url);
+        game.Do("wait 1");
         MyAdRotator rotator = MyAdRotator.current;
         AdRotatorConfig config = AdRotatorConfig.current;
         Assert.Equal(50, rotator.RefreshInterval);
@@ -53,8 +54,7 @@ public class AdRotatorTests
         Assert.Equal(new[] { "chartboost", "unity" }, config.videoNetworks);
 
         server.AdConfig = "refresh1 interval9 nochartboost bcfg-am-ad vcfg-ch";
-        config.LoadConfiguration();
-        Engine.Frame();
+        game.Do("wait 300");
         Assert.Equal(30, rotator.RefreshInterval);
         Assert.Equal(200, rotator.interstitialsInterval);
         Assert.False(rotator.AggresiveMode || rotator.IsUpdateAvailable || config.ErrorReporting);

@@ -113,9 +113,10 @@ namespace Elreno.Adrotator
         }
         public void LoadConfiguration()
         {
-            // A zero timestamp means no load yet. Otherwise calls within 300 s of the last load
-            // are ignored.
-            if (lastConfigLoadedTime == 0f || Time.time > lastConfigLoadedTime + reloadConfigSeconds)
+            // A zero timestamp means no load yet. Otherwise calls within 299 s of the last load
+            // are ignored; the second's slack lets the timer's tick through when it comes a frame
+            // short of the period.
+            if (lastConfigLoadedTime == 0f || Time.time > lastConfigLoadedTime + reloadConfigSeconds - 1f)
             {
                 lastConfigLoadedTime = Time.time;
                 AdRotatorConfig.current.LoadConfiguration();
