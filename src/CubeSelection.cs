@@ -59,11 +59,10 @@ public class CubeSelection : MonoBehaviour
         current = this;
         _defaultCameraPosition = MainCamera.transform.position;
         _myTransform = transform;
-        var tmp = new GameObject();
-        tmp.name = "Cubes Placeholder";
-        _placeholder = tmp.transform;
-        _placeholderGameObject = tmp;
-        tmp.SetActive(false);
+        _placeholderGameObject = new GameObject();
+        _placeholderGameObject.name = "Cubes Placeholder";
+        _placeholder = _placeholderGameObject.transform;
+        _placeholderGameObject.SetActive(false);
         // The saved name is matched against textures without regard to case; an unknown or removed
         // name falls back to the first texture.
         CurrentCube = PlayerPrefs.GetString("CurrentCube", textures[0].name);
@@ -80,15 +79,15 @@ public class CubeSelection : MonoBehaviour
             CurrentCube = textures[0].name;
         }
         //check duplicates
-        var _hash = new
+        var _names = new
             List<string>();
         for (int i = 0; i < textures.Length; ++i)
         {
-            if (_hash.Contains(textures[i].name))
+            if (_names.Contains(textures[i].name))
             {
                 Debug.Log("Warning: " + textures[i].name + " added twice " );
             }
-            _hash.Add(textures[i].name);
+            _names.Add(textures[i].name);
         }
     }
 
@@ -305,7 +304,7 @@ public class CubeSelection : MonoBehaviour
         {
             if (IsCubeLocked(textures[i].name))
             {
-                var _lockedCube = (GameObject)Instantiate(LockedCubePrefab, new Vector3(4 + i * 4, 0, 0), Quaternion.identity);
+                var _lockedCube = Instantiate(LockedCubePrefab, new Vector3(4 + i * 4, 0, 0), Quaternion.identity);
                 _lockedCube.transform.parent = _placeholder;
                 // Cubes sit at local x = 4 + i*4, so cube i is centred when the placeholder is at
                 // 7 - i*4 from this object's x.
@@ -315,7 +314,7 @@ public class CubeSelection : MonoBehaviour
             }
             else
             {
-                var _unlockedCube = (GameObject)Instantiate(UnlockedCubePrefab, new Vector3(4 + i*4, 0, 0), Quaternion.identity);
+                var _unlockedCube = Instantiate(UnlockedCubePrefab, new Vector3(4 + i*4, 0, 0), Quaternion.identity);
                 _unlockedCube.GetComponent<Sliceable>().SetTexture(textures[i]);
                 _unlockedCube.transform.parent = _placeholder;
                 _unlockedCube.transform.localPosition = new Vector3(4 + i * 4, 0, 0);
@@ -560,12 +559,12 @@ public class CubeSelection : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         CubeUnlockEffect.SetActive(true);
         SoundManager.current.PlayBestScore();
-        // Despite its name, GetRandomUnlockedCube picks from locked cubes; if every cube were
-        // unlocked the list would be empty and the indexing would throw, so this relies on the
-        // toss button being hidden once all are unlocked.
-        _newCubeTexture = GetRandomUnlockedCube();
+        // GetRandomLockedCube picks from locked cubes; if every cube were unlocked the list would
+        // be empty and the indexing would throw, so this relies on the toss button being hidden
+        // once all are unlocked.
+        _newCubeTexture = GetRandomLockedCube();
         UnlockTexture(_newCubeTexture.name);
-        _newCubeObj = (GameObject)Instantiate(UnlockedCubePrefab, CubeUnlockEffect.transform.position+new Vector3(0, 1.0f, 0), Quaternion.identity);
+        _newCubeObj = Instantiate(UnlockedCubePrefab, CubeUnlockEffect.transform.position+new Vector3(0, 1.0f, 0), Quaternion.identity);
         _newCubeObj.GetComponent<LockedCube>().enabled = false;
         _newCubeObj.GetComponent<Sliceable>().SetTexture(_newCubeTexture);
         // Parenting to the main camera keeps the new cube in a fixed place on screen.
@@ -638,19 +637,19 @@ public class CubeSelection : MonoBehaviour
         return true;
     }
 
-    public Texture GetRandomUnlockedCube()
+    public Texture GetRandomLockedCube()
     {
-        List<Texture> _unlocked = new List<Texture>();
+        List<Texture> _locked = new List<Texture>();
         for (int i = 0; i < textures.Length; ++i)
         {
             if (IsCubeLocked(textures[i].name))
             {
-                _unlocked.Add(textures[i]);
+                _locked.Add(textures[i]);
             }
         }
         // Random.Range with ints excludes the upper bound, so every index in the list can be
         // chosen.
-        return _unlocked[Random.Range(0, _unlocked.Count)];
+        return _locked[Random.Range(0, _locked.Count)];
     }
 
     public int GetUnlockedCubesCount()
@@ -708,14 +707,14 @@ public class CubeSelection : MonoBehaviour
         // Counts up from the balance before the purchase, in steps, one step per frame, for
         // display only.
         int cnt = SessionManager.current.Coins;
-        int steps = 10;
+        int step = 10;
         // The step is 10 coins, 20 for 50-coin packs and 50 for 2000-coin packs; e.g. 2000/50 = 40
         // frames.
-        if (count == 50) { steps = 20; }
-        if (count == 2000) { steps = 50; }
-        for (int i = 0; i < Mathf.FloorToInt(count / steps); ++i)
+        if (count == 50) { step = 20; }
+        if (count == 2000) { step = 50; }
+        for (int i = 0; i < Mathf.FloorToInt(count / step); ++i)
         {
-            cnt += steps;
+            cnt += step;
             CoinCounter.text = cnt.ToString();
             yield return null;
         }

@@ -96,7 +96,7 @@ public class CubeSelectionTests
         CubeSelection selection = CubeSelection.current;
         foreach (string name in GameScene.CubeNames.Skip(2).Where(n => n != "Lava")) selection.UnlockTexture(name);
         Assert.False(selection.AllCubesUnlocked());
-        Assert.Equal("Lava", selection.GetRandomUnlockedCube().name);
+        Assert.Equal("Lava", selection.GetRandomLockedCube().name);
 
         SessionManager.current.Coins = 49;
         Assert.False(SessionManager.current.CanBuyCube());
