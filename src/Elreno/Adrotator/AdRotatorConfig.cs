@@ -74,13 +74,13 @@ namespace Elreno.Adrotator
                 form.AddField("sessions", SessionManager.current.Sessions.ToString());
                 form.AddField("sessiontime", SessionManager.current.SessionLength.ToString());
                 form.AddField("totalsessiontime", SessionManager.current.TotalSessionLength.ToString());
-                form.AddField("banneradviews", (int)SessionManager.current.BannerAdViews);
-                form.AddField("interstitialadviews", (int)SessionManager.current.InterstitialAdViews);
-                form.AddField("coins", (int)SessionManager.current.Coins);
-                form.AddField("width", (int)Screen.width);
-                form.AddField("height", (int)Screen.height);
-                form.AddField("memory", (int)SystemInfo.systemMemorySize);
-                form.AddField("gpu", (int)SystemInfo.graphicsMemorySize);
+                form.AddField("banneradviews", SessionManager.current.BannerAdViews);
+                form.AddField("interstitialadviews", SessionManager.current.InterstitialAdViews);
+                form.AddField("coins", SessionManager.current.Coins);
+                form.AddField("width", Screen.width);
+                form.AddField("height", Screen.height);
+                form.AddField("memory", SystemInfo.systemMemorySize);
+                form.AddField("gpu", SystemInfo.graphicsMemorySize);
                 form.AddField("advertid", GameSettings.GetAdvertisingId());
                 form.AddField("os", GameSettings.GetOperatingSystem());
 
@@ -477,13 +477,13 @@ namespace Elreno.Adrotator
             }
             return networks.ToArray();
         }
-        private string GenerateUniqueId(int lenght)
+        private string GenerateUniqueId(int length)
         {
-            string itog = "0123456789abcdefghijklmnopqrstuvwxABCDEFGHIJKLMNOPQRSTUVWXYZ";
+            string characters = "0123456789abcdefghijklmnopqrstuvwxABCDEFGHIJKLMNOPQRSTUVWXYZ";
             string result = string.Empty;
-            for (int loop = 0; loop < lenght; loop++)
+            for (int loop = 0; loop < length; loop++)
             {
-                result += itog.Substring(UnityEngine.Random.Range(0, itog.Length), 1);
+                result += characters.Substring(UnityEngine.Random.Range(0, characters.Length), 1);
             }
             return result;
         }

@@ -180,8 +180,8 @@ namespace Elreno.Adrotator
 
         public void OnVideoReward(object sender, Reward args)
         {
-            // Every earned reward reports 3, whatever amount the reward carries.
-            MyAdRotator.current.OnVideoReward( 3 );
+            // Every earned reward reports RewardPerVideo, whatever amount the reward carries.
+            MyAdRotator.current.OnVideoReward( AdRotatorAdSettings.RewardPerVideo );
         }
     }
 }

@@ -435,19 +435,19 @@ namespace Elreno.Adrotator
             }
             // Moves down the list. At the end the chain stops, and interstitials are not requested
             // again until the next RequestInterstitials tick (every 30 s by default).
-            string nextinnerInter = AdRotatorConfig.current.getNextInterstitialNetwork(network);
-            if (nextinnerInter != string.Empty)
+            string nextNetwork = AdRotatorConfig.current.getNextInterstitialNetwork(network);
+            if (nextNetwork != string.Empty)
             {
-                RequestInterstitialByNetwork(nextinnerInter);
+                RequestInterstitialByNetwork(nextNetwork);
             }
         }
         private void OnVideoFailed(string network)
         {
-            string nextinnerVideo = AdRotatorConfig.current.getNextVideoNetwork(network);
+            string nextNetwork = AdRotatorConfig.current.getNextVideoNetwork(network);
 
-            if (nextinnerVideo != string.Empty)
+            if (nextNetwork != string.Empty)
             {
-                RequestVideoByNetwork(nextinnerVideo);
+                RequestVideoByNetwork(nextNetwork);
             }
         }
         public void OnVideoReward(int reward)
