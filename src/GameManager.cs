@@ -79,8 +79,7 @@ public class GameManager : MonoBehaviour {
 		_bestScore = PlayerPrefs.GetInt ("BestScore", 0);
 
 		//Add platform holder:
-		GameObject _holder = new GameObject ();
-		_platformHolder = _holder.transform;
+		_platformHolder = new GameObject ().transform;
 		_xPos = _rigidbody.position.x;
 
 		//Add platforms:
@@ -112,7 +111,7 @@ public class GameManager : MonoBehaviour {
 
         //Add splashes
         for (int i = 0; i < 10; i++) {
-            GameObject _splash = (GameObject)Instantiate(SplashPrefab, transform.position, Quaternion.identity);
+            GameObject _splash = Instantiate(SplashPrefab, transform.position, Quaternion.identity);
             _splash.SetActive(false);
             splashes.Add(_splash);
         }
@@ -442,7 +441,7 @@ public class GameManager : MonoBehaviour {
 
 	float GetNextPlatformPosition()
 	{
-		return GetLastPlatformXPosition () + (float)Random.Range(5, 9);
+		return GetLastPlatformXPosition () + Random.Range(5, 9);
 	}
 
 	public float GetPlatformMaxWidth()

@@ -367,8 +367,6 @@ public class Leaderboards : MonoBehaviour
 
     string GetSavedData()
     {
-        string data = string.Empty;
-
-        return data;
+        return string.Empty;
     }
 }

@@ -115,7 +115,7 @@ public class SessionManager : MonoBehaviour {
 
     public void OnGameOver(int score)
     {
-        AverageScore = ((AverageScore * GamePlays) + (float)score) / (GamePlays + 1);
+        AverageScore = ((AverageScore * GamePlays) + score) / (GamePlays + 1);
         GamePlays++;
         SaveData ();
     }

@@ -111,12 +111,10 @@ public class Sliceable : MonoBehaviour
 	
 	void FixUVTextures()
 	{
-		float fix = _leftChop;
-		
-		float _frontX = _frontOffset.x + (fix * _frontTextureScale.x);
-		float _backX = _backOffset.x + (fix * _backTextureScale.x);	
-		float _topX = _topOffset.x + (fix * _topTextureScale.x);
-		float _bottomX = _bottomOffset.x + (fix * _bottomTextureScale.x);
+		float _frontX = _frontOffset.x + (_leftChop * _frontTextureScale.x);
+		float _backX = _backOffset.x + (_leftChop * _backTextureScale.x);	
+		float _topX = _topOffset.x + (_leftChop * _topTextureScale.x);
+		float _bottomX = _bottomOffset.x + (_leftChop * _bottomTextureScale.x);
 		
 		_frontMesh.material.SetTextureOffset("_MainTex", new Vector2(_frontX, _frontOffset.y));
 		_frontMesh.material.SetTextureScale("_MainTex", new Vector2(Front.transform.localScale.x * _frontTextureScale.x, _frontTextureScale.y));
@@ -156,7 +154,7 @@ public class Sliceable : MonoBehaviour
 	public void Reset(Sliceable _player) 
 	{
 		_leftChop = 0;
-		transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));		
+		transform.localRotation = Quaternion.identity;		
 		Top.transform.localScale = new Vector3(1, 1, 1);
 		Bottom.transform.localScale = new Vector3(1, 1, 1);
 		Front.transform.localScale = new Vector3(1, 1, 1);
